@@ -1,0 +1,22 @@
+/*
+ * Confirmation dialog bound to the given view model; SystemIcon fills its message, title and
+ * image, then reads ShowDialog's result.
+ */
+using System.Windows;
+using System.Windows.Controls;
+
+namespace lanvotro.app.ShutdownExpress
+{
+    /// <summary>
+    /// ConfirmationView.xaml の相互作用ロジック
+    /// </summary>
+    public partial class ConfirmationView : Window
+    {
+        public ConfirmationView(ConfirmationViewModel viewModel)
+        {
+            InitializeComponent();
+
+            this.DataContext = viewModel;
+        }
+    }
+}

@@ -1,0 +1,99 @@
+/*
+ * Holds localized text sets read from XML, each with a locale and a list of key/text items. Call
+ * Initialize first to create the shared Config list, then Load once per reader to append a set,
+ * then SetCurrent to choose the set that Current exposes. Text is then fetched by key through the
+ * indexer on that set.
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Xml.Serialization;
+using System.IO;
+
+namespace lanvotro.lib.Language
+{
+    [XmlRoot(Namespace = "https://software.lanvotro.com/develop/lib/Language"), XmlType("DisplayString")]
+    public class DisplayString
+    {
+        [XmlAttribute("name")]
+        public string Name { get; set; }
+
+        [XmlAttribute("locale")]
+        public string Locale { get; set; }
+
+        [XmlArray("Items"), XmlArrayItem("Item")]
+        public List<DisplayStringItem> Items { get; set; }
+
+        public String this[string key]
+        {
+            get
+            {
+                // The first item whose key matches exactly supplies the text, so a missing key
+                // gives null and a duplicate key resolves to the earlier item in file order.
+                return Items.Where((k => k.Key == key)).Select((k => k.Text)).FirstOrDefault();
+            }
+        }
+
+        
+        static public List<DisplayString> Config { get; private set; }
+
+        public static void Initialize()
+        {
+            Config = new List<DisplayString>();
+        }
+        public static DisplayString Current { get; private set; }
+
+        /// <summary>
+        /// An exact locale match wins, then the set whose locale is "default"; if neither exists,
+        /// Current becomes null.
+        /// </summary>
+        public static void SetCurrent(string locale)
+        {
+            var Custom = Config.Where(c => c.Locale == locale).FirstOrDefault();
+            if (Custom == null)
+            {
+                Custom = Config.Where(c => c.Locale == "default").FirstOrDefault();
+            }
+            Current = Custom;
+        }
+
+        public static void Load(TextReader reader)
+        {
+            XmlSerializer XmlM = new XmlSerializer(typeof(DisplayString));
+
+            // Config stays null until Initialize runs, so calling Load before it throws.
+            Config.Add((DisplayString)XmlM.Deserialize(reader));   
+        }
+
+        public static void TestWrite(string filePath)
+        {
+            var test1 = new DisplayString();
+            test1.Locale = "ja-JP";
+            test1.Name = "日本語";
+            test1.Items = new List<DisplayStringItem>();
+            test1.Items.Add(new DisplayStringItem() { Key = "TestKey", Text = "Sample Text" });
+            test1.Items.Add(new DisplayStringItem() { Key = "Shutdown", Text = "シャットダウン" });
+
+            XmlSerializer XmlM = new XmlSerializer(typeof(DisplayString));
+
+            // UTF8Encoding(false) writes no byte-order mark, and the false append flag overwrites
+            // any existing file.
+            using (StreamWriter SR = new StreamWriter(filePath, false, new UTF8Encoding(false)))
+            {
+                XmlM.Serialize(SR, test1);               
+            }
+            
+        }
+    }
+
+    public class DisplayStringItem
+    {
+        [XmlAttribute("key")]
+        public string Key { get; set; }
+
+        [XmlText()]
+        public string Text { get; set; }
+    }
+
+}
