@@ -128,15 +128,15 @@ namespace lanvotro.lib.Language
             DisplayString ds = new DisplayString();
             ds.Locale = locale;
             ds.Name = name;
+            ds.Items = new List<DisplayStringItem>();
 
             foreach (XElement item in d.Element("Items").Elements("Item"))
             {
                 string key = item.Attribute("key").Value;
                 string value = item.Value;
 
-                // A key repeated within one file throws ArgumentException, and nothing from that
-                // file is kept.
-                ds.Items.Add(key, value);
+                // A key repeated within one file is kept twice; the indexer gives the earlier one.
+                ds.Items.Add(new DisplayStringItem() { Key = key, Text = value });
             }
 
             // Each locale can be loaded only once. A second file with the same locale throws here,
