@@ -13,9 +13,10 @@ namespace lanvotro.app.ShutdownExpress
     {
         public static void SystemShutdown(bool restoreApp, bool hybrid)
         {
-            // Hybrid selects EWX_HYBRID_SHUTDOWN instead of EWX_SHUTDOWN, and restoreApp ORs in
-            // EWX_RESTARTAPPS. For example, (true, false) gives EWX_SHUTDOWN | EWX_RESTARTAPPS.
-            User32.ExitWindowsEx((hybrid ? User32.ExitWindowsExFlags.EWX_HYBRID_SHUTDOWN : User32.ExitWindowsExFlags.EWX_SHUTDOWN) |
+            // Hybrid adds EWX_HYBRID_SHUTDOWN to EWX_SHUTDOWN (alone it carries no shutdown, so
+            // it would log off), and restoreApp ORs in EWX_RESTARTAPPS. For example, (true, false)
+            // gives EWX_SHUTDOWN | EWX_RESTARTAPPS.
+            User32.ExitWindowsEx(User32.ExitWindowsExFlags.EWX_SHUTDOWN | (hybrid ? User32.ExitWindowsExFlags.EWX_HYBRID_SHUTDOWN : 0) |
                 (restoreApp ? User32.ExitWindowsExFlags.EWX_RESTARTAPPS : 0), 0);
         }
 
