@@ -22,6 +22,8 @@ namespace lanvotro.app.ShutdownExpress
 				{
 					var bitmap = new BitmapImage();
 					bitmap.BeginInit();
+					// Read at EndInit, since the stream is closed on return.
+					bitmap.CacheOption = BitmapCacheOption.OnLoad;
 					bitmap.StreamSource = stream;
 					bitmap.EndInit();
 					return bitmap;
