@@ -12,7 +12,7 @@ namespace lanvotro.app.ShutdownExpress
     /// </summary>
     public partial class AboutView : Window
     {
-        public AboutView(AboutViewModel viewModel)
+        internal AboutView(AboutViewModel viewModel)
         {
             InitializeComponent();
 

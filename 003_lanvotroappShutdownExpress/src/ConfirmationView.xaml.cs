@@ -12,7 +12,7 @@ namespace lanvotro.app.ShutdownExpress
     /// </summary>
     public partial class ConfirmationView : Window
     {
-        public ConfirmationView(ConfirmationViewModel viewModel)
+        internal ConfirmationView(ConfirmationViewModel viewModel)
         {
             InitializeComponent();
 

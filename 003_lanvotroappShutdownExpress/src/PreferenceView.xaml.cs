@@ -13,5 +13,12 @@ namespace lanvotro.app.ShutdownExpress
 			// index starts at 0.
 			DataContext = new PreferenceViewModel();
 		}
+
+		/// <summary> 呼び出し元が用意したViewModelを使うコンストラクター </summary>
+		internal PreferenceView(PreferenceViewModel viewModel)
+		{
+			InitializeComponent();
+			DataContext = viewModel;
+		}
 	}
 }

@@ -131,13 +131,60 @@ namespace lanvotro.app.ShutdownExpress
 			}
 		}
 
+		/// <summary> シャットダウン、再起動、ログオフの前に確認するオプション </summary>
+		private bool _isConfirmation;
+		/// <summary> シャットダウン、再起動、ログオフの前に確認するオプション </summary>
+		public bool IsConfirmation
+		{
+			get { return _isConfirmation; }
+			set
+			{
+				if (_isConfirmation != value)
+				{
+					_isConfirmation = value;
+					OnPropertyChanged("IsConfirmation");
+				}
+			}
+		}
+
+		/// <summary> 通知領域アイコンの画像 </summary>
+		private string _systemIconImageResourcePath;
+		/// <summary> 通知領域アイコンの画像 </summary>
+		public string SystemIconImageResourcePath
+		{
+			get { return _systemIconImageResourcePath; }
+			set
+			{
+				if (_systemIconImageResourcePath != value)
+				{
+					_systemIconImageResourcePath = value;
+					OnPropertyChanged("SystemIconImageResourcePath");
+				}
+			}
+		}
+
+		/// <summary> 左メニューの構成 </summary>
+		private MenuCommand _menuCommand;
+		/// <summary>
+		/// A copy of the given configuration is edited, so Cancel leaves the running menu as it was.
+		/// </summary>
+		public MenuCommand MenuCommand
+		{
+			get { return _menuCommand; }
+			set
+			{
+				_menuCommand = value.Copy();
+				OnPropertyChanged("MenuCommand");
+			}
+		}
+
 		/// <summary> ローカライズされた表示言語 </summary>
 		public ObservableCollection<string> LocaleNameList
 		{
 			// A new collection is built on every read. Names keep the order of
-			// Lang.DisplayStringList, so a position here is the same position LocaleNameIndex and
+			// DisplayString.Config, so a position here is the same position LocaleNameIndex and
 			// Locale use.
-			get { return new ObservableCollection<string>(from i in Lang.DisplayStringList select i.Name); }
+			get { return new ObservableCollection<string>(from i in DisplayString.Config select i.Name); }
 		}
 
 		/// <summary> 現在使われている表示言語のインデックス </summary>
@@ -161,10 +208,18 @@ namespace lanvotro.app.ShutdownExpress
 		{
 			// The index is applied to the same list order. An index outside the list, including
 			// -1, throws.
-			get { return (from i in Lang.DisplayStringList select i.Locale).ToArray()[_localeNameIndex]; }
+			get { return (from i in DisplayString.Config select i.Locale).ToArray()[_localeNameIndex]; }
 			// An unknown locale sets the index to -1, after which the getter throws. Only
 			// LocaleNameIndex is notified, not Locale.
-			set { LocaleNameIndex = ((from i in Lang.DisplayStringList select i.Locale).ToList()).IndexOf(value); }
+			set { LocaleNameIndex = ((from i in DisplayString.Config select i.Locale).ToList()).IndexOf(value); }
+		}
+
+		/// <summary> 現在使われている表示言語 </summary>
+		public DisplayString SelectedDisplayString
+		{
+			// The same list and index as Locale.
+			get { return DisplayString.Config[_localeNameIndex]; }
+			set { LocaleNameIndex = DisplayString.Config.IndexOf(value); }
 		}
 
 
@@ -172,20 +227,23 @@ namespace lanvotro.app.ShutdownExpress
 		/// Each text is read from the current bundle on get. Nothing here re-raises these after a
 		/// language switch, so bindings keep the texts from their first read.
 		/// </summary>
-		public string TitleString { get { return Lang.CurrentDisplayString.Items["Pref_Title"];} }
-		public string ShutdownOptionsString { get { return Lang.CurrentDisplayString.Items["Pref_ShutdownOptions"];} }
-		public string RebootOptionsString { get { return Lang.CurrentDisplayString.Items["Pref_RebootOptions"];} }
-		public string MenuOptionsString { get { return Lang.CurrentDisplayString.Items["Pref_MenuOptions"];} }
-		public string OthersString { get { return Lang.CurrentDisplayString.Items["Pref_Others"];} }
-		public string HybridString { get { return Lang.CurrentDisplayString.Items["Pref_Hybrid"];} }
-		public string RestoreAppsString { get { return Lang.CurrentDisplayString.Items["Pref_RestoreApps"];} }
-		public string ViewLogoffString { get { return Lang.CurrentDisplayString.Items["Pref_ViewLogoff"];} }
-		public string ViewSuspendString { get { return Lang.CurrentDisplayString.Items["Pref_ViewSuspend"];} }
-		public string ViewHibernateString { get { return Lang.CurrentDisplayString.Items["Pref_ViewHibernate"];} }
-		public string RunOnLogonString { get { return Lang.CurrentDisplayString.Items["Pref_RunOnLogon"];} }
-		public string LanguageString { get { return Lang.CurrentDisplayString.Items["Pref_Lang"]; } }
-		public string OKString { get {return Lang.CurrentDisplayString.Items["OK"]; } }
-		public string CancelString { get { return Lang.CurrentDisplayString.Items["Cancel"]; } }
+		public string TitleString { get { return DisplayString.Current["Pref_Title"];} }
+		public string ShutdownOptionsString { get { return DisplayString.Current["Pref_ShutdownOptions"];} }
+		public string RebootOptionsString { get { return DisplayString.Current["Pref_RebootOptions"];} }
+		public string MenuOptionsString { get { return DisplayString.Current["Pref_MenuOptions"];} }
+		public string OthersString { get { return DisplayString.Current["Pref_Others"];} }
+		public string HybridString { get { return DisplayString.Current["Pref_Hybrid"];} }
+		public string RestoreAppsString { get { return DisplayString.Current["Pref_RestoreApps"];} }
+		public string ViewLogoffString { get { return DisplayString.Current["Pref_ViewLogoff"];} }
+		public string ViewSuspendString { get { return DisplayString.Current["Pref_ViewSuspend"];} }
+		public string ViewHibernateString { get { return DisplayString.Current["Pref_ViewHibernate"];} }
+		public string RunOnLogonString { get { return DisplayString.Current["Pref_RunOnLogon"];} }
+		public string LanguageString { get { return DisplayString.Current["Pref_Lang"]; } }
+		public string OKString { get {return DisplayString.Current["OK"]; } }
+		public string CancelString { get { return DisplayString.Current["Cancel"]; } }
+		public string ConfirmationString { get { return DisplayString.Current["Pref_Confirmation"]; } }
+		public string MenuTypeString { get { return DisplayString.Current["Pref_MenuType"]; } }
+		public string CustomTextString { get { return DisplayString.Current["Pref_CustomText"]; } }
 
 
 		#region OKCommand
