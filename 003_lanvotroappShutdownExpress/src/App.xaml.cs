@@ -111,9 +111,9 @@ namespace lanvotro.app.ShutdownExpress
             }
             catch (Exception)
             {
-                // Any startup failure, for example Directory.GetFiles throwing because the
-                // Languages folder is missing, ends the process. Without this, OnExplicitShutdown
-                // would leave it running with no tray icon.
+                // Any startup failure, for example a language file that is not valid XML, ends
+                // the process. Without this, OnExplicitShutdown would leave it running with no
+                // tray icon.
                 Shutdown();
             }
         }
@@ -146,12 +146,17 @@ namespace lanvotro.app.ShutdownExpress
             {
                 DisplayString.Load(reader);
             }
-            foreach (string filePath in Directory.GetFiles(Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "Languages"), "*.xml", SearchOption.TopDirectoryOnly))
+            // Without a Languages folder the app runs with the default texts alone.
+            string languagesPath = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "Languages");
+            if (Directory.Exists(languagesPath))
             {
-                // Each language file is read as UTF-8.
-                using (StreamReader reader = new StreamReader(filePath, new System.Text.UTF8Encoding(false)))
+                foreach (string filePath in Directory.GetFiles(languagesPath, "*.xml", SearchOption.TopDirectoryOnly))
                 {
-                    DisplayString.Load(reader);
+                    // Each language file is read as UTF-8.
+                    using (StreamReader reader = new StreamReader(filePath, new System.Text.UTF8Encoding(false)))
+                    {
+                        DisplayString.Load(reader);
+                    }
                 }
             }
             DisplayString.SetCurrent(Settings.Default.Language);

@@ -23,12 +23,13 @@ namespace lanvotro.app.ShutdownExpress
 			//言語バンドルグループの作成
 			var group = new DisplayStringGroup("2E995669-C7C8-454F-B8C3-F9489024DE0D");
 			// The embedded default loads first, then every XML file in the Languages folder beside
-			// the executable. GetFiles throws if that folder is absent.
+			// the executable, if that folder exists.
 			group.LoadDisplayStringFromEmbeddedResource(
 				"lanvotro.app.ShutdownExpress.Languages.default.xml");
 			var dir = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location),"Languages");
-			foreach (var f in Directory.GetFiles(dir,"*.xml",SearchOption.TopDirectoryOnly))
-				group.LoadDisplayStringFromFile(f);
+			if (Directory.Exists(dir))
+				foreach (var f in Directory.GetFiles(dir,"*.xml",SearchOption.TopDirectoryOnly))
+					group.LoadDisplayStringFromFile(f);
 			//言語バンドルの取得
 			_Lang = new Lang();
 			_Lang._ds = group.GetDisplayString("");
