@@ -453,10 +453,12 @@ namespace lanvotro.app.ShutdownExpress
         public Image LoadEmbeddedImage(string name)
         {
             // The resource name is the namespace plus the folder name plus the file name. A
-            // misspelt name yields no stream.
+            // misspelt name yields no stream. The image is copied, because an image read from a
+            // stream needs that stream for as long as it lives.
             using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("lanvotro.app.ShutdownExpress.Embedded_Images." + name))
+            using (var image = Image.FromStream(stream))
             {
-                return Image.FromStream(stream);
+                return new Bitmap(image);
             }
         }
 

@@ -245,13 +245,15 @@ namespace lanvotro.app.ShutdownExpress
 
         /// <summary>
         /// The path is a relative URI resolved against the WPF application's resources, such as
-        /// "Assets/MenuIcon_Exit.png".
+        /// "Assets/MenuIcon_Exit.png". The image is copied, because a Bitmap needs its stream
+        /// for as long as it lives.
         /// </summary>
         private Bitmap GetResourceImage(string resourcePath)
         {
             using (var stream = System.Windows.Application.GetResourceStream(new Uri(resourcePath, UriKind.Relative)).Stream)
+            using (var image = new Bitmap(stream))
             {
-                return new Bitmap(stream);
+                return new Bitmap(image);
             }
         }
 
