@@ -371,6 +371,7 @@ namespace lanvotro.app.ShutdownExpress
             {
                 if (_icon != null)
                 {
+                    User32.DestroyIcon(_icon.Handle);
                     _icon.Dispose();
                     _icon = null;
                 }
@@ -468,7 +469,8 @@ namespace lanvotro.app.ShutdownExpress
             var bitmap = (Bitmap)image;
             var icon = Icon.FromHandle(bitmap.GetHicon());
             // The bitmap can be disposed once GetHicon has returned, because the icon is built
-            // from that handle, not from the bitmap.
+            // from that handle, not from the bitmap. The icon does not own that handle, so
+            // Uninitialize destroys it.
             bitmap.Dispose();
             return icon;
         }

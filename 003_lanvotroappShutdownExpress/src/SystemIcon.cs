@@ -83,6 +83,7 @@ namespace lanvotro.app.ShutdownExpress
             {
                 if (_icon != null)
                 {
+                    User32.DestroyIcon(_icon.Handle);
                     _icon.Dispose();
                     _icon = null;
                 }
@@ -171,8 +172,11 @@ namespace lanvotro.app.ShutdownExpress
         /// </summary>
         private void UpdateMenuCommand()
         {
-            // Clearing first prevents duplicate entries when Preferences triggers a rebuild.
+            // Clearing first prevents duplicate entries when Preferences triggers a rebuild. The
+            // old items and their images are disposed.
+            var oldItems = _menu_L.Items.Cast<ToolStripItem>().ToList();
             _menu_L.Items.Clear();
+            oldItems.ForEach(item => { if (item.Image != null) item.Image.Dispose(); item.Dispose(); });
             foreach (var command in _menuCommand.Items)
             {
                 if (command.Type == MenuCommandType.SEPARATOR)
@@ -229,17 +233,21 @@ namespace lanvotro.app.ShutdownExpress
         }
 
         /// <summary>
-        /// Replaces the tray icon with one made from a resource image. The old _icon is disposed
-        /// only after the new bitmap has loaded.
+        /// Replaces the tray icon with one made from a resource image. The old _icon and its
+        /// HICON are destroyed only after the new bitmap has loaded.
         /// </summary>
         private void UpdateSystemIconImage(string resourcePath)
         {
             var bmp = GetResourceImage(resourcePath);
 
             if (_icon != null)
+            {
+                User32.DestroyIcon(_icon.Handle);
                 _icon.Dispose();
+            }
 
             _icon = Icon.FromHandle(bmp.GetHicon());
+            bmp.Dispose();
             _notify.Icon = _icon;
         }
 

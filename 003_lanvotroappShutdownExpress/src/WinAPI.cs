@@ -32,6 +32,9 @@ namespace lanvotro.lib.WinAPI
 
         [DllImport("user32.dll", SetLastError = true)]
         public static extern bool LockWorkStation();
+
+        [DllImport("user32.dll", SetLastError = true)]
+        public static extern bool DestroyIcon(IntPtr hIcon);
     }
 
     public static class Kernel32
