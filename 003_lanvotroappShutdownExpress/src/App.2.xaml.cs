@@ -93,12 +93,14 @@ namespace lanvotro.app.ShutdownExpress
 			{
 				try
 				{
-					var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(
-						"SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", false);
-					var names = key.GetValueNames();
-					// Only the value's presence is checked, not its path. A missing key or any
-					// error reads as false.
-					return (from v in names where v == _RunOnLogonAppName select v).FirstOrDefault() != null;
+					using (var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(
+						"SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", false))
+					{
+						var names = key.GetValueNames();
+						// Only the value's presence is checked, not its path. A missing key or any
+						// error reads as false.
+						return (from v in names where v == _RunOnLogonAppName select v).FirstOrDefault() != null;
+					}
 				}
 				catch
 				{
@@ -107,14 +109,16 @@ namespace lanvotro.app.ShutdownExpress
 			}
 			set
 			{
-				var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(
-					"SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
-				// Unlike the getter, errors here reach the caller. Deleting with
-				// throwOnMissingValue false makes turning the option off repeatable.
-				if (value)
-					key.SetValue(_RunOnLogonAppName, System.Windows.Forms.Application.ExecutablePath, RegistryValueKind.String);
-				else
-					key.DeleteValue(_RunOnLogonAppName, false);
+				using (var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(
+					"SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true))
+				{
+					// Unlike the getter, errors here reach the caller. Deleting with
+					// throwOnMissingValue false makes turning the option off repeatable.
+					if (value)
+						key.SetValue(_RunOnLogonAppName, System.Windows.Forms.Application.ExecutablePath, RegistryValueKind.String);
+					else
+						key.DeleteValue(_RunOnLogonAppName, false);
+				}
 			}
 		}
 	}

@@ -49,8 +49,10 @@ namespace lanvotro.app.ShutdownExpress
             {
                 try
                 {
-                    return Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", false).GetValueNames()
-                        .Where(v => v == _RunOnLogonAppName).FirstOrDefault() != null;
+                    using (var reg = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", false))
+                    {
+                        return reg.GetValueNames().Where(v => v == _RunOnLogonAppName).FirstOrDefault() != null;
+                    }
                 }
                 catch
                 {
@@ -59,16 +61,18 @@ namespace lanvotro.app.ShutdownExpress
             }
             set
             {
-                var reg = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
-                if (value)
+                using (var reg = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true))
                 {
-                    reg.SetValue(_RunOnLogonAppName, System.Windows.Forms.Application.ExecutablePath, Microsoft.Win32.RegistryValueKind.String);
-                }
-                else
-                {
-                    // Passing false lets turning the option off succeed when no value exists, so
-                    // the setter is idempotent.
-                    reg.DeleteValue(_RunOnLogonAppName, false);
+                    if (value)
+                    {
+                        reg.SetValue(_RunOnLogonAppName, System.Windows.Forms.Application.ExecutablePath, Microsoft.Win32.RegistryValueKind.String);
+                    }
+                    else
+                    {
+                        // Passing false lets turning the option off succeed when no value exists, so
+                        // the setter is idempotent.
+                        reg.DeleteValue(_RunOnLogonAppName, false);
+                    }
                 }
             }
         }
