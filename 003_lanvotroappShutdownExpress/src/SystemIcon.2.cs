@@ -390,9 +390,9 @@ namespace lanvotro.app.ShutdownExpress
         {
             // Enable the privilege before the call, or the shutdown request is refused.
             AdjustToken();
-            // The hybrid option replaces EWX_SHUTDOWN with EWX_FAST_SHUTDOWN. Restarting apps is
+            // The hybrid option adds EWX_FAST_SHUTDOWN to EWX_SHUTDOWN. Restarting apps is
             // an extra flag that is OR'ed in, and 0 adds nothing.
-            User32.ExitWindowsEx((fasterStartup ? User32.ExitWindowsExFlags.EWX_FAST_SHUTDOWN : User32.ExitWindowsExFlags.EWX_SHUTDOWN) |
+            User32.ExitWindowsEx(User32.ExitWindowsExFlags.EWX_SHUTDOWN | (fasterStartup ? User32.ExitWindowsExFlags.EWX_FAST_SHUTDOWN : 0) |
                                     (restartApps ? User32.ExitWindowsExFlags.EWX_RESTARTAPPS : 0), 0);
         }
 
