@@ -118,11 +118,11 @@ namespace lanvotro.app.ShutdownExpress
             _menuItemPreference.Click += new EventHandler(MenuItemPreference_Click);
             // Menu images are loaded from application resources through GetResourceImage, the same
             // loader the power items use.
-            _menuItemPreference.Image = (Bitmap)GetResourceImage("Assets/MenuIcon_Preference.png");
+            _menuItemPreference.Image = GetResourceImage("Assets/MenuIcon_Preference.png");
 
             _menuItemExit = new ToolStripMenuItem();
             _menuItemExit.Click += new EventHandler(MenuItemExit_Click);
-            _menuItemExit.Image = (Bitmap)GetResourceImage("Assets/MenuIcon_Exit.png");
+            _menuItemExit.Image = GetResourceImage("Assets/MenuIcon_Exit.png");
 
             _menu_R.Items.Add(_menuItemAbout);
             _menu_R.Items.Add(_menuItemHelp);
@@ -195,37 +195,37 @@ namespace lanvotro.app.ShutdownExpress
                     case MenuCommandType.Shutdown:
                         menuItem.Click += CommandShutdown_Click;
                         menuItem.Text = !string.IsNullOrEmpty(command.CustomText) ? command.CustomText : DisplayString.Current["MenuItem_Shutdown"];
-                        menuItem.Image = (Bitmap)GetResourceImage(MenuCommand.ImageResourcePath(MenuCommandType.Shutdown));
+                        menuItem.Image = GetResourceImage(MenuCommand.ImageResourcePath(MenuCommandType.Shutdown));
                         break;
                     case MenuCommandType.Reboot:
                         menuItem.Click += CommandReboot_Click;
                         menuItem.Text = !string.IsNullOrEmpty(command.CustomText) ? command.CustomText : DisplayString.Current["MenuItem_Reboot"];
-                        menuItem.Image = (Bitmap)GetResourceImage(MenuCommand.ImageResourcePath(MenuCommandType.Reboot));
+                        menuItem.Image = GetResourceImage(MenuCommand.ImageResourcePath(MenuCommandType.Reboot));
                         break;
                     case MenuCommandType.Logoff:
                         menuItem.Click += CommandLogoff_Click;
                         menuItem.Text = !string.IsNullOrEmpty(command.CustomText) ? command.CustomText : DisplayString.Current["MenuItem_Logoff"];
-                        menuItem.Image = (Bitmap)GetResourceImage(MenuCommand.ImageResourcePath(MenuCommandType.Logoff));
+                        menuItem.Image = GetResourceImage(MenuCommand.ImageResourcePath(MenuCommandType.Logoff));
                         break;
                     case MenuCommandType.Hibernate:
                         menuItem.Click += CommandHibernate_Click;
                         menuItem.Text = !string.IsNullOrEmpty(command.CustomText) ? command.CustomText : DisplayString.Current["MenuItem_Hibernate"];
-                        menuItem.Image = (Bitmap)GetResourceImage(MenuCommand.ImageResourcePath(MenuCommandType.Hibernate));
+                        menuItem.Image = GetResourceImage(MenuCommand.ImageResourcePath(MenuCommandType.Hibernate));
                         break;
                     case MenuCommandType.Suspend:
                         menuItem.Click += CommandSuspend_Click;
                         menuItem.Text = !string.IsNullOrEmpty(command.CustomText) ? command.CustomText : DisplayString.Current["MenuItem_Suspend"];
-                        menuItem.Image = (Bitmap)GetResourceImage(MenuCommand.ImageResourcePath(MenuCommandType.Suspend));
+                        menuItem.Image = GetResourceImage(MenuCommand.ImageResourcePath(MenuCommandType.Suspend));
                         break;
                     case MenuCommandType.MonitorOff:
                         menuItem.Click += CommandMonitorOff_Click;
                         menuItem.Text = !string.IsNullOrEmpty(command.CustomText) ? command.CustomText : DisplayString.Current["MenuItem_MonitorOff"];
-                        menuItem.Image = (Bitmap)GetResourceImage(MenuCommand.ImageResourcePath(MenuCommandType.MonitorOff));
+                        menuItem.Image = GetResourceImage(MenuCommand.ImageResourcePath(MenuCommandType.MonitorOff));
                         break;
                     case MenuCommandType.LockWorkstation:
                         menuItem.Click += CommandLockWorkstation_Click;
                         menuItem.Text = !string.IsNullOrEmpty(command.CustomText) ? command.CustomText : DisplayString.Current["MenuItem_Lock"];
-                        menuItem.Image = (Bitmap)GetResourceImage(MenuCommand.ImageResourcePath(MenuCommandType.LockWorkstation));
+                        menuItem.Image = GetResourceImage(MenuCommand.ImageResourcePath(MenuCommandType.LockWorkstation));
                         break;
                 }
                 _menu_L.Items.Add(menuItem);

@@ -13,16 +13,16 @@ namespace lanvotro.helper.UnregRunOnLogon
         {
             if (args.Length == 1)
             {
-                foreach (string ksubkey in Microsoft.Win32.Registry.Users.GetSubKeyNames())
+                foreach (string sid in Microsoft.Win32.Registry.Users.GetSubKeyNames())
                     {
                         // Opened writable so the delete is allowed; null when that hive has no Run
                         // key.
-                        RegistryKey key = Registry.Users.OpenSubKey(ksubkey + @"\SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
+                        RegistryKey key = Registry.Users.OpenSubKey(sid + @"\SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
                         if (key != null)
                         {
                             // Passing false means profiles lacking the value are skipped without
                             // an exception.
-                            key.DeleteValue((String)args[0], false);
+                            key.DeleteValue(args[0], false);
                             key.Close();
                         }
                 }

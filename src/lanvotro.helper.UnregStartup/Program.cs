@@ -9,8 +9,7 @@ namespace lanvotro.helper.UnregStartup
             // Any argument count other than one gets usage text and exit code 1.
             if (args.Length == 1)
             {
-                String[] names = Microsoft.Win32.Registry.Users.GetSubKeyNames();
-                foreach (string sid in names)
+                foreach (string sid in Microsoft.Win32.Registry.Users.GetSubKeyNames())
                 {
                     // Keys under HKEY_USERS without a Run subkey give null and are skipped.
                     Microsoft.Win32.RegistryKey rk = Microsoft.Win32.Registry.Users.OpenSubKey(sid + "\\SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);

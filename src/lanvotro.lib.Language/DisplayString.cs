@@ -50,38 +50,38 @@ namespace lanvotro.lib.Language
         /// </summary>
         public static void SetCurrent(string locale)
         {
-            var Custom = Config.Where(c => c.Locale == locale).FirstOrDefault();
-            if (Custom == null)
+            var selected = Config.Where(c => c.Locale == locale).FirstOrDefault();
+            if (selected == null)
             {
-                Custom = Config.Where(c => c.Locale == "default").FirstOrDefault();
+                selected = Config.Where(c => c.Locale == "default").FirstOrDefault();
             }
-            Current = Custom;
+            Current = selected;
         }
 
         public static void Load(TextReader reader)
         {
-            XmlSerializer XmlM = new XmlSerializer(typeof(DisplayString));
+            XmlSerializer serializer = new XmlSerializer(typeof(DisplayString));
 
             // Config stays null until Initialize runs, so calling Load before it throws.
-            Config.Add((DisplayString)XmlM.Deserialize(reader));   
+            Config.Add((DisplayString)serializer.Deserialize(reader));   
         }
 
         public static void TestWrite(string filePath)
         {
-            var test1 = new DisplayString();
-            test1.Locale = "ja-JP";
-            test1.Name = "日本語";
-            test1.Items = new List<DisplayStringItem>();
-            test1.Items.Add(new DisplayStringItem() { Key = "TestKey", Text = "Sample Text" });
-            test1.Items.Add(new DisplayStringItem() { Key = "Shutdown", Text = "シャットダウン" });
+            var sample = new DisplayString();
+            sample.Locale = "ja-JP";
+            sample.Name = "日本語";
+            sample.Items = new List<DisplayStringItem>();
+            sample.Items.Add(new DisplayStringItem() { Key = "TestKey", Text = "Sample Text" });
+            sample.Items.Add(new DisplayStringItem() { Key = "Shutdown", Text = "シャットダウン" });
 
-            XmlSerializer XmlM = new XmlSerializer(typeof(DisplayString));
+            XmlSerializer serializer = new XmlSerializer(typeof(DisplayString));
 
             // UTF8Encoding(false) writes no byte-order mark, and the false append flag overwrites
             // any existing file.
-            using (StreamWriter SR = new StreamWriter(filePath, false, new UTF8Encoding(false)))
+            using (StreamWriter writer = new StreamWriter(filePath, false, new UTF8Encoding(false)))
             {
-                XmlM.Serialize(SR, test1);               
+                serializer.Serialize(writer, sample);               
             }
             
         }
